@@ -1,0 +1,76 @@
+using NordeDor.Attributes;
+using NordeDor.Model.Plugin;
+using Corale.Colore.Core;
+using Color = Corale.Colore.Core.Color;
+using System.Collections.Generic;
+using NordeDor.Types;
+
+namespace NordeDor.Plugins.Dota
+{
+	[NordedorColorPlugin(Name = "Status Effects", Order = 10001, Game = "Dota2")]
+	public class StatusEffects: IPlugin
+	{
+
+		[UserProperty(Display = "Break", Description = "Color 2")]
+		public Color ColorBreak { get; set; } = Color.Blue;
+
+		[UserProperty(Display = "Debuff", Description = "Color 2")]
+		public Color ColorDebuff { get; set; } = Color.Red;
+
+		[UserProperty(Display = "Disarmed", Description = "Color 2")]
+		public Color ColorDisarmed { get; set; } = Color.Purple;
+
+		[UserProperty(Display = "Hexed", Description = "Color 2")]
+		public Color ColorHexed { get; set; } = Color.Red;
+
+		[UserProperty(Display = "Magic Immune", Description = "Color 2")]
+		public Color ColorMagicImmune { get; set; } = Color.Yellow;
+
+		[UserProperty(Display = "Muted", Description = "Color 2")]
+		public Color ColorMuted { get; set; } = Color.Blue;
+
+		[UserProperty(Display = "Silenced", Description = "Color 2")]
+		public Color ColorSilenced { get; set; } = Color.White;
+
+		[UserProperty(Display = "Stunned", Description = "Color 1")]
+		public Color ColorStunned { get; set; } = Color.Red;
+
+
+		[UserProperty(Display = "Keys", Description = "Keys")]
+		public KeyList Keys { get; set; }
+	
+		public void Run(GameStateData state)
+		{
+			var dict = new List<KeyValuePair<string, Color>>();
+			dict.Add(new KeyValuePair<string, Color>("StatusStunned", ColorStunned));
+			dict.Add(new KeyValuePair<string, Color>("StatusHexed", ColorHexed));
+			dict.Add(new KeyValuePair<string, Color>("StatusSilenced", ColorSilenced));
+			dict.Add(new KeyValuePair<string, Color>("StatusDisarmed", ColorDisarmed));
+			dict.Add(new KeyValuePair<string, Color>("StatusMagicImmune", ColorMagicImmune));
+			dict.Add(new KeyValuePair<string, Color>("StatusMuted", ColorMuted));
+			dict.Add(new KeyValuePair<string, Color>("StatusBreak", ColorBreak));
+			dict.Add(new KeyValuePair<string, Color>("StatusDebuff", ColorDebuff));
+
+
+			var colors = new List<Color>();
+
+			foreach (KeyValuePair<string, Color> entry in dict)
+            {
+                var val = state.GetValue(entry.Key, state, null);
+                if (val != null && (double)val > 0)
+                {colors.Add(entry.Value);}
+            }
+
+			var Loop = Keys.Count > colors.Count ? colors.Count : Keys.Count;
+
+
+		    for (var i = 0; i < Loop; i++)
+            {Helper.GlowKey(Keys[i], colors[i],false,false);}  
+			
+			
+
+		}
+
+
+	}
+}

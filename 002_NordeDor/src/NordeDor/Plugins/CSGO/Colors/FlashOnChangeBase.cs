@@ -1,0 +1,29 @@
+using System;
+using NordeDor.Attributes;
+using NordeDor.GameIntegration;
+using Corale.Colore.Core;
+using NordeDor.Helper;
+using NordeDor.Model.Plugin;
+using NordeDor.Plugins.CSGO;
+using Newtonsoft.Json.Linq;
+using NordeDor.Types;
+
+namespace NordeDor.Plugins.CSGO
+{
+	[NordedorColorPlugin(Name = "Flash On Change", Game = "CS:GO")]
+	public class FlashOnChange : FlashOnChangeBase
+	{
+		[UserProperty(Display = "Bomb Time (if using Bomb Percent)", Description = "The Bomb Time.", Game = "CS:GO")]
+		public double BombTime { get; set; } = 40.0;
+
+		public override void Run(GameStateData state)
+		{
+			var current = state.GetValue(Value.Value, state, BombTime);
+
+			if(current != null)
+			{
+				PrepareData(Convert.ToDouble(current));
+			}
+		}
+	}
+}

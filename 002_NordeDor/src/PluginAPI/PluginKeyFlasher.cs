@@ -1,0 +1,15 @@
+using Corale.Colore.Core;
+using Corale.Colore.Razer.Keyboard;
+using Corale.Colore.Razer.Keyboard.Effects;
+using NordeDor.UserConfigurations;
+using Newtonsoft.Json.Linq;
+using NordeDor.Types;
+
+namespace NordeDor
+{
+    public class FlashingKey
+    {
+        public Key Key { get; set; }
+        public Color startColor { get; set; }
+    }
+}

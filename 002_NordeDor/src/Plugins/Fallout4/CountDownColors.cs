@@ -1,0 +1,15 @@
+using NordeDor.Attributes;
+
+namespace NordeDor.Plugins.Fallout4
+{
+    [NordedorColorPlugin(Name = "Count Down Colors", Game = "Fallout4", Order = 10001)]
+    public class CountDownColors : CountDownColorsBase
+    {
+
+        public override void Run(GameStateData state)
+        {
+            dynamic val = state.GetValue.Invoke(Value.Value, state, null);
+            PrepareData(val);
+        }
+    }
+}
