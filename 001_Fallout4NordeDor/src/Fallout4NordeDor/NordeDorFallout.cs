@@ -94,7 +94,7 @@ namespace Fallout4NordeDor {
             this.Luck = player.GetValue(new ActorValue(Game.GetForm(0x2c8).handle));
             foreach(AVs ValueType in Enum.GetValues(typeof(AVs))) {
                 var ValueName = Enum.GetName(typeof(AVs), ValueType);
-                ActorValue Value = new ActorValue(Game.GetForm(ValueType).handle);
+                ActorValue Value = new ActorValue(Game.GetForm((int)ValueType).handle);
                 if(Value.HandleExists()) {
                     var value = player.GetValue(Value);
                     if(ValueName != null) {

@@ -1,5 +1,6 @@
 using Newtonsoft.Json.Linq;
 using System;
+using System.Collections.Generic;
 using NordeDor.Types;
 
 namespace NordeDor
@@ -9,7 +10,8 @@ namespace NordeDor
         public JObject Data { get; set; }
         public DateTime Bomb { get; set; }
         public double BombTime { get; set; }
+        public Dictionary<string, object> Info { get; } = new Dictionary<string, object>();
 
-        public Func<GameValue, GameStateData, dynamic> GetValue { get; set; }
+        public Func<string, GameStateData, dynamic, dynamic> GetValue { get; set; }
     }
 }

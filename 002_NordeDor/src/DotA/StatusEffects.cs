@@ -65,7 +65,7 @@ namespace NordeDor.Plugins.Dota
 
 
 		    for (var i = 0; i < Loop; i++)
-            {Helper.GlowKey(Keys[i], colors[i],false,false);}  
+            {Helper.GlowKey(Keys[i], colors[i],false);}  
 			
 			
 

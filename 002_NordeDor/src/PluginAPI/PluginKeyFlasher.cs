@@ -1,7 +1,6 @@
 using Corale.Colore.Core;
 using Corale.Colore.Razer.Keyboard;
 using Corale.Colore.Razer.Keyboard.Effects;
-using NordeDor.UserConfigurations;
 using Newtonsoft.Json.Linq;
 using NordeDor.Types;
 

@@ -1,11 +1,12 @@
 using Corale.Colore.Core;
 using NordeDor.Attributes;
+using NordeDor.Model.Plugin;
 using NordeDor.Types;
 
 namespace NordeDor.Plugins
 {
     [NordedorColorPlugin(Name = "Fill Color", Order = 2)]
-    public class FillColor
+    public class FillColor : IPlugin
     {
 
         [UserProperty(Display = "MainColor", Description = "The Color to use")]
@@ -15,7 +16,7 @@ namespace NordeDor.Plugins
             set;
         }
 
-        public void Run(dynamic state)
+        public void Run(GameStateData state)
         {
             Helper.GlowAll(Color);
         }

@@ -1,11 +1,12 @@
 using Corale.Colore.Core;
 using NordeDor.Attributes;
+using NordeDor.Model.Plugin;
 using NordeDor.Types;
 
 namespace NordeDor.Plugins
 {
     [NordedorColorPlugin(Name = "Static Color")]
-    public class StaticColor
+    public class StaticColor : IPlugin
     {
         [UserProperty(Display = "Color", Description = "The Color to use")]
         public Color Color
@@ -35,7 +36,7 @@ namespace NordeDor.Plugins
             set;
         }
 
-        public void Run(dynamic state)
+        public void Run(GameStateData state)
         {
             Helper.GlowKeyboard(Keys, Color, false);
             Helper.GlowMouse(MouseSides, Color, 100, true, false);

@@ -7,6 +7,7 @@ using Corale.Colore.Razer.Keyboard;
 using Corale.Colore.Razer.Mouse;
 using Corale.Colore.Razer.Mouse.Effects;
 using Corale.Colore.Razer.Mousepad;
+using NordeDor.Animations;
 using NordeDor.Types;
 using KeyboardCustom = Corale.Colore.Razer.Keyboard.Effects.Custom;
 using MousepadCustom = Corale.Colore.Razer.Mousepad.Effects.Custom;
@@ -51,6 +52,8 @@ namespace NordeDor
 
             bool doswitch = false;
             int change = 25;
+
+            AnimationTimer.Elapsed += (sender, args) => Update();
 
             FlashingTimer.Elapsed += (sender, args) =>
             {
@@ -228,12 +231,15 @@ namespace NordeDor
                     _flashingKeysMousepad = _newFlashingKeysMousepad;
 
                     UpdateFlashingKeys();
+                    DrawPulse();
+                    DrawAnimations();
 
                     if (ChromaEnabled)
                     {
                         ChromaInstance.Keyboard.SetCustom(_ColoreGridKeyboard);
                         ChromaInstance.Mouse.SetGrid(_ColoreGridMouse);
                         ChromaInstance.Mousepad.SetCustom(_ColoreGridMousepad);
+                        ChromaInstance.Headset.SetAll(_ColoreGridHeadset);
                     }
                 }
             }
@@ -254,6 +260,21 @@ namespace NordeDor
                 .Where(asm => asm.GetType(name) != null)
                 .Select(asm => asm.GetType(name))
                 .FirstOrDefault();
+        }
+
+        /// <summary>
+        /// The program's types that load here: without WPF (under Mono) its windows and views do not.
+        /// </summary>
+        public static IEnumerable<Type> LoadableTypes()
+        {
+            try
+            {
+                return typeof(Helper).Assembly.GetTypes();
+            }
+            catch (System.Reflection.ReflectionTypeLoadException e)
+            {
+                return e.Types.Where(type => type != null);
+            }
         }
 
         public static void GlowKeys(dynamic Keys, object ColorObj)
@@ -325,8 +346,18 @@ namespace NordeDor
 
         private static readonly Timer FlashingTimer = new Timer(100.0);
 
-        public static void ResetEffect()
+        public static void ResetEffects(bool animations = false)
         {
+            _pulse = null;
+            _gridHeadset = new Color();
+            _ColoreGridHeadset = new Color();
+            if (animations)
+            {
+                lock (AnimationLock)
+                {
+                    RunningAnimations.Clear();
+                }
+            }
             _newFlashingKeysKeyboard = new List<Key>();
             _newFlashingKeysMouse = new List<GridLed>();
             _newFlashingKeysMousepad = new List<int>();
@@ -358,6 +389,9 @@ namespace NordeDor
 
                 _gridMousepad.Set(color);
                 _ColoreGridMousepad.Set(color);
+
+                _gridHeadset = color;
+                _ColoreGridHeadset = color;
             }
         }
 
@@ -542,6 +576,203 @@ namespace NordeDor
                     }
                     i++;
                 }
+            }
+        }
+
+        private static Color _gridHeadset;
+        private static Color _ColoreGridHeadset;
+        private static Tuple<Color, Color, int> _pulse;
+
+        private static readonly object AnimationLock = new object();
+        private static readonly List<Tuple<int, object, FlashAnimation>> RunningAnimations = new List<Tuple<int, object, FlashAnimation>>();
+        private static readonly HashSet<string> Animators = new HashSet<string>();
+        private static readonly Timer AnimationTimer = new Timer(1000.0 / 30);
+
+        private static readonly Dictionary<MouseSide, string> MouseSideLeds = new Dictionary<MouseSide, string>
+        {
+            {MouseSide.Left, "LeftSide"},
+            {MouseSide.Right, "RightSide"},
+            {MouseSide.Logo, "Logo"},
+            {MouseSide.Wheel, "ScrollWheel"}
+        };
+
+        /// <summary>
+        /// The assignment whose plugin runs now: its animations are drawn on that layer.
+        /// </summary>
+        public static int CurrentLayer { get; set; }
+
+        /// <summary>
+        /// Lights each element: a KeyList as a bar whose first percent per cent take the colour and the rest dark,
+        /// a mouse or mousepad side the same on its LEDs, the headset, or all devices.
+        /// </summary>
+        public static void Glow(List<object> elements, Color color, Color dark, int percent, bool forward, bool flash)
+        {
+            Glow(elements, dark, 100, forward, false);
+            Glow(elements, color, percent, forward, flash);
+        }
+
+        public static void Glow(List<object> elements, Color color, int percent, bool forward, bool flash)
+        {
+            foreach (var element in elements)
+            {
+                if (element is KeyList)
+                {
+                    var keys = ((KeyList)element).ToList();
+                    if (!forward)
+                    {
+                        keys.Reverse();
+                    }
+                    var lit = Math.Min(keys.Count, Math.Round(keys.Count * percent / 100.0));
+                    for (int i = 0; i < lit; i++)
+                    {
+                        GlowKey(keys[i], color, flash);
+                    }
+                }
+                else if (element is MouseSide)
+                {
+                    GlowMouse(new MouseSideList { (MouseSide)element }, color, percent, forward, flash);
+                }
+                else if (element is MousepadSide)
+                {
+                    GlowMousepad(new MousepadSideList { (MousepadSide)element }, color, percent, forward, flash);
+                }
+                else if (GlowHelper.Headset.Equals(element))
+                {
+                    lock (GridLock)
+                    {
+                        _gridHeadset = color;
+                        _ColoreGridHeadset = color;
+                    }
+                }
+                else if (GlowHelper.All.Equals(element))
+                {
+                    GlowAll(color);
+                }
+            }
+        }
+
+        /// <summary>
+        /// All devices pulse between the colour and the pulse colour, one pulse every pulseSpeed milliseconds.
+        /// </summary>
+        public static void GlowAll(Color color, Color pulseColor, int pulseSpeed)
+        {
+            GlowAll(color);
+            _pulse = Tuple.Create(color, pulseColor, Math.Max(1, pulseSpeed));
+        }
+
+        public static void AnimateKey(int layer, object element, FlashAnimation animation, bool replace)
+        {
+            lock (AnimationLock)
+            {
+                if (replace)
+                {
+                    RunningAnimations.RemoveAll(a => a.Item1 == layer && a.Item2.Equals(element));
+                }
+                RunningAnimations.Add(Tuple.Create(layer, element, animation));
+            }
+        }
+
+        /// <summary>
+        /// While any animator is there, the animations are drawn about 30 times a second.
+        /// </summary>
+        public static void AddAnimator(string name)
+        {
+            lock (Animators)
+            {
+                Animators.Add(name);
+                AnimationTimer.Enabled = true;
+            }
+        }
+
+        public static void RemoveAnimator(string name)
+        {
+            lock (Animators)
+            {
+                Animators.Remove(name);
+                AnimationTimer.Enabled = Animators.Count > 0;
+            }
+        }
+
+        private static void DrawPulse()
+        {
+            var pulse = _pulse;
+            if (pulse == null)
+            {
+                return;
+            }
+            var phase = DateTime.Now.TimeOfDay.TotalMilliseconds % pulse.Item3 / pulse.Item3;
+            var pulsed = FadeColor(pulse.Item1, pulse.Item2, (phase < 0.5 ? phase : 1 - phase) * 200);
+            Paint(GlowHelper.All, (grid, current) => grid == pulse.Item1 ? pulsed : current);
+        }
+
+        private static void DrawAnimations()
+        {
+            lock (AnimationLock)
+            {
+                foreach (var animation in RunningAnimations)
+                {
+                    Paint(animation.Item2, (grid, current) => grid);
+                }
+                RunningAnimations.RemoveAll(a => a.Item3.Ended);
+                foreach (var animation in RunningAnimations.OrderBy(a => a.Item1))
+                {
+                    Paint(animation.Item2, (grid, current) => animation.Item3.Apply(current));
+                }
+            }
+        }
+
+        /// <summary>
+        /// Sets the colour sent for each LED of the element from what the plugins set there and what is sent now.
+        /// </summary>
+        private static void Paint(object element, Func<Color, Color, Color> paint)
+        {
+            if (element is Key)
+            {
+                var key = (Key)element;
+                _ColoreGridKeyboard[key] = paint(_gridKeyboard[key], _ColoreGridKeyboard[key]);
+            }
+            else if (element is GlowPositionKeyboard)
+            {
+                var position = (GlowPositionKeyboard)element;
+                _ColoreGridKeyboard[position.Row, position.Column] = paint(_gridKeyboard[position.Row, position.Column],
+                    _ColoreGridKeyboard[position.Row, position.Column]);
+            }
+            else if (element is MouseSide)
+            {
+                foreach (var led in Enum.GetValues(typeof(GridLed)).Cast<GridLed>().Where(led => led.ToString().StartsWith(MouseSideLeds[(MouseSide)element])))
+                {
+                    _ColoreGridMouse[led] = paint(_gridMouse[led], _ColoreGridMouse[led]);
+                }
+            }
+            else if (element is MousepadSide)
+            {
+                foreach (var led in Enumerable.Range((MousepadSide)element == MousepadSide.Right ? 0 : 10, 5))
+                {
+                    _ColoreGridMousepad[led] = paint(_gridMousepad[led], _ColoreGridMousepad[led]);
+                }
+            }
+            else if (GlowHelper.Headset.Equals(element))
+            {
+                _ColoreGridHeadset = paint(_gridHeadset, _ColoreGridHeadset);
+            }
+            else if (GlowHelper.All.Equals(element))
+            {
+                for (int row = 0; row < 6; row++)
+                {
+                    for (int column = 0; column < 22; column++)
+                    {
+                        Paint(new GlowPositionKeyboard(row, column), paint);
+                    }
+                }
+                foreach (MouseSide side in Enum.GetValues(typeof(MouseSide)))
+                {
+                    Paint(side, paint);
+                }
+                for (int led = 0; led < 15; led++)
+                {
+                    _ColoreGridMousepad[led] = paint(_gridMousepad[led], _ColoreGridMousepad[led]);
+                }
+                Paint(GlowHelper.Headset, paint);
             }
         }
     }

@@ -54,7 +54,7 @@ namespace NordeDor.ViewModels
                 if (!Chroma.IsSdkAvailable())
                 {
                     logger.Warn("IsSdkAvailable returns false.");
-                    MessageBox.Show("Chroma SDK not enabled or available.");
+                    DispatchService.Invoke(() => MessageBox.Show("Chroma SDK not enabled or available."));
                 }
                 else
                 {
@@ -69,7 +69,7 @@ namespace NordeDor.ViewModels
             catch (NativeCallException exc)
             {
                 logger.Error("IsSdkAvailable returns true but Exception thrown when calling Chroma SDK.", exc);
-                MessageBox.Show("Chroma SDK not available.");
+                DispatchService.Invoke(() => MessageBox.Show("Chroma SDK not available."));
                 Helper.ChromaEnabled = false;
             }
 

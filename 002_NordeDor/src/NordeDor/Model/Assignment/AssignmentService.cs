@@ -1,9 +1,14 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using System.Xml.Serialization;
+using Corale.Colore.Core;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
 using NordeDor.GameIntegration;
+using NordeDor.Types;
 
 namespace NordeDor.Model.Assignment
 {
@@ -66,13 +71,38 @@ namespace NordeDor.Model.Assignment
                     }
                     catch (Exception)
                     {
-                        System.Windows.MessageBox.Show("Couldn't restore settings cause of incompatibility.");
+                        DispatchService.Invoke(() => System.Windows.MessageBox.Show("Couldn't restore settings cause of incompatibility."));
                     }
                 }
             }
         }
 
         public bool SettingsLoaded { get; set; }
+
+        /// <summary>
+        /// Replaces the assignments with the JSON list read from the stream.
+        /// </summary>
+        public void ImportJsonFromStream(Stream stream)
+        {
+            var serializer = JsonSerializer.Create(new JsonSerializerSettings
+            {
+                TypeNameHandling = TypeNameHandling.Auto,
+                Binder = new KnownTypesBinder
+                {
+                    KnownTypes = new[] { typeof(Color), typeof(KeyList), typeof(KeypadList), typeof(MouseSideList), typeof(MousepadSideList), typeof(GameValue) }
+                        .ToDictionary(type => type.Name)
+                },
+                ContractResolver = ColorContractResolver.Instance,
+                Converters = { new StringEnumConverter() }
+            });
+            var assignments = serializer.Deserialize<List<AssignmentData>>(new JsonTextReader(new StreamReader(stream)));
+            Assignments.Clear();
+            foreach (var assignment in assignments)
+            {
+                assignment.Plugin = this.GameIntegration.PluginService.GetPluginFromString(assignment.PluginType);
+                Assignments.Add(assignment);
+            }
+        }
 
         public IGameIntegration GameIntegration { get; set; }
     }

@@ -43,7 +43,7 @@ namespace NordeDor.Plugins
         public void Run(GameStateData state)
         {
             state.BombTime = this.BombTime;
-            var value = state.GetValue(Value, state);
+            var value = state.GetValue(Value.Value, state, BombTime);
             if (value != null)
             {
                 if (value is bool && (bool)value)

@@ -34,7 +34,7 @@ namespace NordeDor.Plugins
 
         public void Run(GameStateData state)
         {
-            var value = state.GetValue(Value, state);
+            var value = state.GetValue(Value.Value, state, null);
             if (value != null)
             {
                 if (value is bool && (bool)value)

@@ -1,7 +1,6 @@
 using NordeDor.Attributes;
 using NordeDor.GameIntegration;
 using Corale.Colore.Core;
-using NordeDor.Helper;
 using NordeDor.Model.Plugin;
 using NordeDor.Plugins.CSGO;
 using Newtonsoft.Json.Linq;

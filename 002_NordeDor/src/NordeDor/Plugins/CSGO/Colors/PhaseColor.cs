@@ -1,7 +1,7 @@
 using NordeDor.Attributes;
 using NordeDor.GameIntegration;
 using Corale.Colore.Core;
-using NordeDor.Helper;
+using Corale.Colore.Razer.Keyboard;
 using NordeDor.Model.Plugin;
 using NordeDor.Plugins.CSGO;
 using Newtonsoft.Json.Linq;

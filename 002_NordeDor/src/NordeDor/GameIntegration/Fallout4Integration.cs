@@ -1,0 +1,85 @@
+using System.Collections.Generic;
+using System.Linq;
+using NordeDor.Attributes;
+
+namespace NordeDor.GameIntegration
+{
+    [GameIntegration("Fallout4", Endpoint = "fallout4_game_event", SettingsPrefix = "Fallout4", ID = "Fallout4")]
+    class Fallout4Integration : GameIntegration
+    {
+        private static readonly Dictionary<string, string> Paths = new Dictionary<string, string>
+        {
+            {"Health Percent", "Health"},
+            {"AP", "AP"},
+            {"Rads", "Rads"},
+            {"Ammo 1", "Ammo1"},
+            {"Ammo 2", "Ammo2"},
+            {"Menu", "Menu"}
+        };
+
+        private static readonly string[] PowerArmorValues =
+        {
+            "PowerArmorHeadCondition", "PowerArmorTorsoCondition", "PowerArmorLeftArmCondition", "PowerArmorBattery",
+            "PowerArmorRightArmCondition", "PowerArmorLeftLegCondition", "PowerArmorRightLegCondition", "PowerArmorVent"
+        };
+
+        public Fallout4Integration()
+        {
+            AssignmentService.AssignmentChanged += RunLastState;
+        }
+
+        public GameStateData GameState { get; } = new GameStateData();
+
+        public override Dictionary<string, string> Values { get; set; } = Paths.Keys
+            .Concat(new[] { "XP Percent" })
+            .Concat(PowerArmorValues)
+            .ToDictionary(value => value, value => value);
+
+        /// <summary>
+        /// Nothing to install: the script is installed into the game.
+        /// </summary>
+        public override void Init(int port)
+        {
+        }
+
+        public override bool IsEnabled()
+        {
+            return true;
+        }
+
+        public override void ReceivedState(GameStatEventArgs e)
+        {
+            RunAssignments(e, GameState, "Fallout4", GetValue);
+        }
+
+        public override void ResetDefaultAssignments()
+        {
+            ImportDefaultAssignments(DefaultAssignments.Fallout4);
+        }
+
+        public override void UnInit()
+        {
+        }
+
+        /// <summary>
+        /// A value of the script's state as a number (a flag as 100 or 0), or null when the state lacks it.
+        /// </summary>
+        private object GetValue(string val, GameStateData state, dynamic param)
+        {
+            string path;
+            if (val == "XP Percent")
+            {
+                var xp = state.Data.SelectToken("XP");
+                var last = state.Data.SelectToken("LastLevelUp");
+                var next = state.Data.SelectToken("NextLevelUp");
+                if (xp == null || last == null || next == null || (double)next <= (double)last) return null;
+                return ((double)xp - (double)last) / ((double)next - (double)last) * 100;
+            }
+            if (PowerArmorValues.Contains(val))
+            {
+                return ToNumber(state.Data.SelectToken("Values." + val));
+            }
+            return Paths.TryGetValue(val, out path) ? ToNumber(state.Data.SelectToken(path)) : null;
+        }
+    }
+}

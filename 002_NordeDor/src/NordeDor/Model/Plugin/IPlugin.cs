@@ -1,0 +1,7 @@
+namespace NordeDor.Model.Plugin
+{
+    public interface IPlugin
+    {
+        void Run(GameStateData state);
+    }
+}

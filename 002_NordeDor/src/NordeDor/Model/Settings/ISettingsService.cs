@@ -1,0 +1,11 @@
+namespace NordeDor.Model.Settings
+{
+    public interface ISettingsService
+    {
+        Settings Settings { get; }
+
+        void Save();
+
+        void Reset();
+    }
+}

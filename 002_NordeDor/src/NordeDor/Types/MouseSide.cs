@@ -1,0 +1,16 @@
+namespace NordeDor.Types
+{
+    public enum MouseSide
+    {
+        Left,
+        Right,
+        Logo,
+        Wheel
+    }
+
+    public enum MousepadSide
+    {
+        Left,
+        Right
+    }
+}
