@@ -26,12 +26,19 @@ namespace Fallout4NordeDor.Example
 
             var script = new NordeDorFallout();
             script.OnInit();
+            var sent = new State();
             foreach (var arg in args.Length > 0 ? args : new[] { "100", "60", "20" })
             {
                 player.SetValue(0x2d4, 250 * float.Parse(arg, CultureInfo.InvariantCulture) / 100);
                 Thread.Sleep(400);
                 script.OnStaticTick();
-                Console.WriteLine(JsonConvert.SerializeObject(new State(Game.GetPlayer())));
+                // The script posts a state that differs from the last one it sent.
+                var state = new State(Game.GetPlayer());
+                if (!state.Equals(sent))
+                {
+                    sent = state;
+                    Console.WriteLine("sent " + JsonConvert.SerializeObject(state));
+                }
             }
             Thread.Sleep(1000);
         }
