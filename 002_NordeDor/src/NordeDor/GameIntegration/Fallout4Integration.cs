@@ -14,13 +14,15 @@ namespace NordeDor.GameIntegration
             {"Rads", "Rads"},
             {"Ammo 1", "Ammo1"},
             {"Ammo 2", "Ammo2"},
-            {"Menu", "Menu"}
-        };
-
-        private static readonly string[] PowerArmorValues =
-        {
-            "PowerArmorHeadCondition", "PowerArmorTorsoCondition", "PowerArmorLeftArmCondition", "PowerArmorBattery",
-            "PowerArmorRightArmCondition", "PowerArmorLeftLegCondition", "PowerArmorRightLegCondition", "PowerArmorVent"
+            {"Menu", "Menu"},
+            {"PowerArmorHeadCondition", "Values.PowerArmorHeadCondition"},
+            {"PowerArmorTorsoCondition", "Values.PowerArmorTorsoCondition"},
+            {"PowerArmorLeftArmCondition", "Values.PowerArmorLeftArmCondition"},
+            {"PowerArmorBattery", "Values.PowerArmorBattery"},
+            {"PowerArmorRightArmCondition", "Values.PowerArmorRightArmCondition"},
+            {"PowerArmorLeftLegCondition", "Values.PowerArmorLeftLegCondition"},
+            {"PowerArmorRightLegCondition", "Values.PowerArmorRightLegCondition"},
+            {"PowerArmorVent", "Values.PowerArmorVent"}
         };
 
         public Fallout4Integration()
@@ -32,7 +34,6 @@ namespace NordeDor.GameIntegration
 
         public override Dictionary<string, string> Values { get; set; } = Paths.Keys
             .Concat(new[] { "XP Percent" })
-            .Concat(PowerArmorValues)
             .ToDictionary(value => value, value => value);
 
         /// <summary>
@@ -74,10 +75,6 @@ namespace NordeDor.GameIntegration
                 var next = state.Data.SelectToken("NextLevelUp");
                 if (xp == null || last == null || next == null || (double)next <= (double)last) return null;
                 return ((double)xp - (double)last) / ((double)next - (double)last) * 100;
-            }
-            if (PowerArmorValues.Contains(val))
-            {
-                return ToNumber(state.Data.SelectToken("Values." + val));
             }
             return Paths.TryGetValue(val, out path) ? ToNumber(state.Data.SelectToken(path)) : null;
         }
