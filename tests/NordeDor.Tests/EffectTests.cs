@@ -5,6 +5,7 @@ using System.Threading;
 using Corale.Colore.Core;
 using Corale.Colore.Razer.Keyboard;
 using Corale.Colore.Razer.Mouse;
+using NordeDor.GameIntegration;
 using NordeDor.Types;
 using Xunit;
 
@@ -132,6 +133,16 @@ namespace NordeDor.Tests
                 Assert.Equal(state.Value, AppFixture.Key(Key.Space));
                 Assert.Equal(state.Value, Chroma.Instance.Mousepad.Frame[7]);
             }
+        }
+
+        [Fact]
+        public void EffectsRunBeforeTheirKeysAreSet()
+        {
+            var game = (Dota2Integration)_app.Service.GetGame("Dota2");
+            game.ReceivedState(new GameStatEventArgs(game.Endpoint, DotaTests.State));
+
+            new NordeDor.Plugins.Dota.StatusEffects().Run(game.GameState);
+            new NordeDor.Plugins.TwoColors().Run(game.GameState);
         }
 
         [Fact]

@@ -31,8 +31,8 @@ namespace NordeDor.Tests
         [Fact]
         public void APluginThatFailsLeavesTheOthersRunning()
         {
-            // Status Effects without keys throws.
-            _app.Run("Dota2", "{ 'hero': { 'stunned': true } }", _app.Assignment("Dota2", "Status Effects"),
+            // A value that can't be converted to its property's type fails the assignment.
+            _app.Run("Dota2", "{ 'hero': { 'stunned': true } }", _app.Assignment("Dota2", "Count Down Colors", "FlashBelow", "not a number"),
                 _app.Assignment("Dota2", "Fill Color", "Color", Color.Green));
 
             Assert.Equal(Color.Green, AppFixture.Key(Key.Space));

@@ -37,7 +37,7 @@ namespace NordeDor.Plugins.Dota
 
 
 		[UserProperty(Display = "Keys", Description = "Keys")]
-		public KeyList Keys { get; set; }
+		public KeyList Keys { get; set; } = new KeyList();
 	
 		public void Run(GameStateData state)
 		{

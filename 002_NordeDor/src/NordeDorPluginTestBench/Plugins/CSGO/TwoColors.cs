@@ -24,7 +24,7 @@ namespace NordeDor.Plugins
         public double FlashBelow { get; set; }
 
         [UserProperty(Display = "Keys", Description = "Keys")]
-        public KeyList Keys { get; set; }
+        public KeyList Keys { get; set; } = new KeyList();
 
         [UserProperty(Display = "Mousepad Side", Description = "Mousepad Side")]
         public MousepadSideList MousepadSides { get; set; }
