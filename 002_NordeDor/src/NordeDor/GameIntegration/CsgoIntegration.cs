@@ -16,12 +16,12 @@ namespace NordeDor.GameIntegration
     [GameIntegration("CS:GO", Endpoint = "csgo_game_event", SettingsPrefix = "CSGO2", ID = "CS:GO")]
     class CsgoIntegration : GameIntegration
     {
-        private Timer t;
+        private Timer processCheck;
 
         public CsgoIntegration()
         {
             CurrentState = JObject.Parse("{ state: 'CS:GO' }");
-            t = new Timer(CheckIfUninit, null, Timeout.Infinite, Timeout.Infinite);
+            processCheck = new Timer(CheckIfUninit, null, Timeout.Infinite, Timeout.Infinite);
             AssignmentService.AssignmentChanged += AssignmentServiceAssignmentChanged;
         }
 
@@ -33,12 +33,12 @@ namespace NordeDor.GameIntegration
 
         public void CheckIfUninit(object state)
         {
-            if (!Process.GetProcessesByName("csgo").Where(a => true).Any())
+            if (!Process.GetProcessesByName("csgo").Any())
             {
                 Helper.RemoveAnimator("CSGO");
                 return;
             }
-            t.Change(5000, Timeout.Infinite);
+            processCheck.Change(5000, Timeout.Infinite);
         }
 
         public override void Init(int port)
@@ -46,12 +46,12 @@ namespace NordeDor.GameIntegration
             byte[] bytes = Convert.FromBase64String("IkdhbWVEb2cgSW50ZWdyYXRpb24iDQp7DQogInVyaSIgIntFTkRQT0lOVH0iDQogInRpbWVvdXQiICJ7VElNRU9VVH0iDQogImJ1ZmZlciIgICJ7QlVGRkVSfSINCiAidGhyb3R0bGUiICJ7VEhST1RUTEV9Ig0KICJoZWFydGJlYXQiICJ7SEVBUlRCRUFUfSINCiAiYXV0aCINCiB7DQogICAgInJhemVyIiAiY2hyb21hIg0KIH0NCiAiZGF0YSINCiB7DQogICAicHJvdmlkZXIiICAgICAgICAgICAgIjEiDQogICAibWFwIiAgICAgICAgICAgICAgICAgIjEiDQogICAicm91bmQiICAgICAgICAgICAgICAgIjEiDQogICAicGxheWVyX2lkIiAgICAgICAgICAgIjEiDQogICAicGxheWVyX3N0YXRlIiAgICAgICAgIjEiDQogICAicGxheWVyX3dlYXBvbnMiICAgICAgIjEiDQogICAicGxheWVyX21hdGNoX3N0YXRzIiAgIjEiDQogfQ0KfQ0K");
             string str = Encoding.UTF8.GetString(bytes);
             str = str.Replace("{PORT}", port.ToString());
-            string add1 = string.Empty;
+            string endpointPath = string.Empty;
             if (Endpoint != string.Empty)
             {               
-                add1 += string.Format("/{0}", Endpoint);
+                endpointPath += string.Format("/{0}", Endpoint);
             }
-            str = str.Replace("{ENDPOINT}", "http://localhost:" + port + add1);
+            str = str.Replace("{ENDPOINT}", "http://localhost:" + port + endpointPath);
             str = str.Replace("{TIMEOUT}", "5.0");
             str = str.Replace("{BUFFER}", "0.0");
             str = str.Replace("{THROTTLE}", "0.1");
@@ -76,7 +76,7 @@ namespace NordeDor.GameIntegration
         {
             Logger.Debug("Received GameStats.");
             Helper.AddAnimator("CSGO");
-            t.Change(5000, Timeout.Infinite);
+            processCheck.Change(5000, Timeout.Infinite);
             Logger.Debug("Received CSGO Gamestats: " + Convert.ToBase64String(Encoding.UTF8.GetBytes(e.Data)));
             JObject json;
             try
@@ -92,8 +92,7 @@ namespace NordeDor.GameIntegration
 
             try
             {
-                JObject obj = json;
-                JToken weapons = obj.SelectToken("player.weapons");
+                JToken weapons = json.SelectToken("player.weapons");
                 if (weapons != null)
                 {
                     JObject objweapons = (JObject)weapons;
@@ -115,7 +114,7 @@ namespace NordeDor.GameIntegration
                     }
                 }
 
-                JToken bombinfo = obj.SelectToken("round.bomb");
+                JToken bombinfo = json.SelectToken("round.bomb");
 
                 if (bombinfo != null)
                 {
@@ -127,7 +126,7 @@ namespace NordeDor.GameIntegration
                 }
 
                 GameState.Info["Bomb"] = bombPlant;
-                GameState.Data = obj;
+                GameState.Data = json;
                 GameState.GetValue = GetValue;
                 Helper.ResetEffects();
                 PluginService.CallPlugins(AssignmentService.Assignments.ToList(), GameState);
@@ -166,7 +165,7 @@ namespace NordeDor.GameIntegration
         private void AssignmentServiceAssignmentChanged(object sender, EventArgs e)
         {
             Helper.ResetEffects(true);
-            ReceivedState(new GameStatEventArgs(Endpoint, ((JToken)CurrentState).ToString()));
+            ReceivedState(new GameStatEventArgs(Endpoint, CurrentState.ToString()));
         }
 
         private void BombTimerTick(object sender, EventArgs e)
@@ -208,41 +207,41 @@ namespace NordeDor.GameIntegration
             switch (val)
             {
                 case "Health Percent":
-                    return state.Data.SelectToken($"player.state.health");
+                    return state.Data.SelectToken("player.state.health");
                 case "Armor Percent":
-                    return state.Data.SelectToken($"player.state.armor");
+                    return state.Data.SelectToken("player.state.armor");
                 case "Alive":
-                    JToken token = state.Data.SelectToken($"provider.steamid");
-                    JToken token2 = state.Data.SelectToken($"player.steamid");
-                    JToken token3 = state.Data.SelectToken($"player.state.health");
-                    return token != null && token2 != null && token3 != null && (int)token3 > 0 && token?.ToString() == token2?.ToString();
+                    JToken providerSteamId = state.Data.SelectToken("provider.steamid");
+                    JToken playerSteamId = state.Data.SelectToken("player.steamid");
+                    JToken health = state.Data.SelectToken("player.state.health");
+                    return providerSteamId != null && playerSteamId != null && health != null && (int)health > 0 && providerSteamId.ToString() == playerSteamId.ToString();
                 case "C4 Inventory":
-                    return state.Data.SelectToken($"player.weapons.C4") != null;
+                    return state.Data.SelectToken("player.weapons.C4") != null;
                 case "Helmet":
-                    JToken token4 = state.Data.SelectToken($"player.state.helmet");
-                    return token4 != null && (bool)token4;
+                    JToken helmet = state.Data.SelectToken("player.state.helmet");
+                    return helmet != null && (bool)helmet;
                 case "Knife":
-                    return state.Data.SelectToken($"player.weapons.Knife") != null;
+                    return state.Data.SelectToken("player.weapons.Knife") != null;
                 case "Taser":
-                    return state.Data.SelectToken($"player.weapons.weapon_taser") != null;
+                    return state.Data.SelectToken("player.weapons.weapon_taser") != null;
                 case "GrenadeHE":
-                    return state.Data.SelectToken($"player.weapons.weapon_hegrenade") != null;
+                    return state.Data.SelectToken("player.weapons.weapon_hegrenade") != null;
                 case "Team":
-                    JToken team = state.Data.SelectToken($"player.team");
+                    JToken team = state.Data.SelectToken("player.team");
                     if (team == null) return null;
                     if (team.Value<string>() == "CT")
                         return 100;
                     return 0;
 
                 case "GrenadeFlash":
-                    return state.Data.SelectToken($"player.weapons.weapon_flashbang") != null;
+                    return state.Data.SelectToken("player.weapons.weapon_flashbang") != null;
                 case "GrenadeDecoy":
-                    return state.Data.SelectToken($"player.weapons.weapon_decoy") != null;
+                    return state.Data.SelectToken("player.weapons.weapon_decoy") != null;
                 case "GrenadeSmoke":
-                    return state.Data.SelectToken($"player.weapons.weapon_smokegrenade") != null;
+                    return state.Data.SelectToken("player.weapons.weapon_smokegrenade") != null;
                 case "GrenadeIncendiaryMolotov":
-                    JToken inc = state.Data.SelectToken($"player.weapons.weapon_incgrenade");
-                    if (inc == null) inc = state.Data.SelectToken($"player.weapons.weapon_molotov");
+                    JToken inc = state.Data.SelectToken("player.weapons.weapon_incgrenade");
+                    if (inc == null) inc = state.Data.SelectToken("player.weapons.weapon_molotov");
                     return inc != null;
                 case "Primary Weapon Ammo (Max) Percent":
                     reserve = true;
@@ -285,23 +284,23 @@ namespace NordeDor.GameIntegration
                     var bomb = state.Data.SelectToken("round.bomb");
                     if (bomb != null && bomb.ToString() == "planted")
                     {
-                        double time = (double)Helper.SecondsSince((DateTime) state.Info["Bomb"]);
+                        double time = Helper.SecondsSince((DateTime) state.Info["Bomb"]);
                         return time/ (double)param*100;
                     }
                     return null;
                     
                 case "Burning Percent":
-                    JToken burn = state.Data.SelectToken($"player.state.burning");
+                    JToken burn = state.Data.SelectToken("player.state.burning");
                     if (burn != null)
                         return (double)burn / 255d * 100;
                     return null;
                 case "Flashed Percent":
-                    JToken flash = state.Data.SelectToken($"player.state.flashed");
+                    JToken flash = state.Data.SelectToken("player.state.flashed");
                     if (flash != null)
                         return (double)flash / 255d * 100;
                     return null;
                 case "Smoked Percent":
-                    JToken smoke = state.Data.SelectToken($"player.state.smoked");
+                    JToken smoke = state.Data.SelectToken("player.state.smoked");
                     if (smoke != null)
                         return (double)smoke / 255d * 100;
                     return null;
