@@ -19,7 +19,7 @@ namespace NordeDor.Plugins
         public KeyList Keys { get; set; } = new KeyList() { (Key)1031 };
         public void Run(GameStateData state)
         {
-            Newtonsoft.Json.Linq.JToken phase = (((Newtonsoft.Json.Linq.JToken)state.Data).SelectToken("round.phase"));
+            JToken phase = state.Data.SelectToken("round.phase");
             Color color = UndefinedColor;
             color = (phase != null && phase.ToString() == "freezetime" ? FreezetimeColor : color);
             color = (phase != null && phase.ToString() == "live" ? PlayingColor : color);

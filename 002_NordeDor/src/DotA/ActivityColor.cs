@@ -17,7 +17,7 @@ namespace NordeDor.Plugins.Dota
 		public void Run(GameStateData state)
 		{
 
-			var activity = ((JToken)state.Data).SelectToken("player.activity");
+			var activity = state.Data.SelectToken("player.activity");
 			
 			if (activity == null)
 			{return; }

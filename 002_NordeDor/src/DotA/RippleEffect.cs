@@ -19,9 +19,9 @@ namespace NordeDor.Plugins.Dota
 
         public void Run(GameStateData state)
         {
-            JToken ability0 = ((JToken)state.Data).SelectToken("abilities.ability0.name");
-            JToken ability0Cooldown = ((JToken)state.Data).SelectToken("abilities.ability0.cooldown");
-            JToken ability0PrevCooldown = ((JToken)state.Data).SelectToken("previously.abilities.ability0.cooldown");
+            JToken ability0 = state.Data.SelectToken("abilities.ability0.name");
+            JToken ability0Cooldown = state.Data.SelectToken("abilities.ability0.cooldown");
+            JToken ability0PrevCooldown = state.Data.SelectToken("previously.abilities.ability0.cooldown");
             if (ability0 == null || ability0PrevCooldown == null)
             {
                 return;

@@ -41,30 +41,30 @@ namespace NordeDor.Plugins.Dota
 	
 		public void Run(GameStateData state)
 		{
-			var dict = new List<KeyValuePair<string, Color>>();
-			dict.Add(new KeyValuePair<string, Color>("StatusStunned", ColorStunned));
-			dict.Add(new KeyValuePair<string, Color>("StatusHexed", ColorHexed));
-			dict.Add(new KeyValuePair<string, Color>("StatusSilenced", ColorSilenced));
-			dict.Add(new KeyValuePair<string, Color>("StatusDisarmed", ColorDisarmed));
-			dict.Add(new KeyValuePair<string, Color>("StatusMagicImmune", ColorMagicImmune));
-			dict.Add(new KeyValuePair<string, Color>("StatusMuted", ColorMuted));
-			dict.Add(new KeyValuePair<string, Color>("StatusBreak", ColorBreak));
-			dict.Add(new KeyValuePair<string, Color>("StatusDebuff", ColorDebuff));
+			var statuses = new List<KeyValuePair<string, Color>>();
+			statuses.Add(new KeyValuePair<string, Color>("StatusStunned", ColorStunned));
+			statuses.Add(new KeyValuePair<string, Color>("StatusHexed", ColorHexed));
+			statuses.Add(new KeyValuePair<string, Color>("StatusSilenced", ColorSilenced));
+			statuses.Add(new KeyValuePair<string, Color>("StatusDisarmed", ColorDisarmed));
+			statuses.Add(new KeyValuePair<string, Color>("StatusMagicImmune", ColorMagicImmune));
+			statuses.Add(new KeyValuePair<string, Color>("StatusMuted", ColorMuted));
+			statuses.Add(new KeyValuePair<string, Color>("StatusBreak", ColorBreak));
+			statuses.Add(new KeyValuePair<string, Color>("StatusDebuff", ColorDebuff));
 
 
 			var colors = new List<Color>();
 
-			foreach (KeyValuePair<string, Color> entry in dict)
+			foreach (KeyValuePair<string, Color> entry in statuses)
             {
                 var val = state.GetValue(entry.Key, state, null);
                 if (val != null && (double)val > 0)
                 {colors.Add(entry.Value);}
             }
 
-			var Loop = Keys.Count > colors.Count ? colors.Count : Keys.Count;
+			var count = Keys.Count > colors.Count ? colors.Count : Keys.Count;
 
 
-		    for (var i = 0; i < Loop; i++)
+		    for (var i = 0; i < count; i++)
             {Helper.GlowKey(Keys[i], colors[i],false);}  
 			
 			

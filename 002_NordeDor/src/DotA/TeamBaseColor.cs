@@ -25,12 +25,12 @@ namespace NordeDor.Plugins.Dota
 			var val = state.GetValue("PlayerTeam", state, null);
 			if (val != null)
 			{
-				var state2 = (int)val > 0 ? DireColor : RadiantColor;
-				var newr = state2.R + state2.R / 100.0 * System.Convert.ToInt32(Pulse) < 255 ? state2.R + state2.R / 100.0 * System.Convert.ToInt32(Pulse) : 255;
-				var newg = state2.G + state2.G / 100.0 * System.Convert.ToInt32(Pulse) < 255 ? state2.G + state2.G / 100.0 * System.Convert.ToInt32(Pulse) : 255;
-				var newb = state2.B + state2.B / 100.0 * System.Convert.ToInt32(Pulse) < 255 ? state2.B + state2.B / 100.0 * System.Convert.ToInt32(Pulse) : 255;
+				var teamColor = (int)val > 0 ? DireColor : RadiantColor;
+				var newr = teamColor.R + teamColor.R / 100.0 * System.Convert.ToInt32(Pulse) < 255 ? teamColor.R + teamColor.R / 100.0 * System.Convert.ToInt32(Pulse) : 255;
+				var newg = teamColor.G + teamColor.G / 100.0 * System.Convert.ToInt32(Pulse) < 255 ? teamColor.G + teamColor.G / 100.0 * System.Convert.ToInt32(Pulse) : 255;
+				var newb = teamColor.B + teamColor.B / 100.0 * System.Convert.ToInt32(Pulse) < 255 ? teamColor.B + teamColor.B / 100.0 * System.Convert.ToInt32(Pulse) : 255;
 				var newColor = new Color((byte)newr, (byte)newg, (byte)newb, 255);
-				Helper.GlowAll(state2, newColor, System.Convert.ToInt32(PulseSpeed));
+				Helper.GlowAll(teamColor, newColor, System.Convert.ToInt32(PulseSpeed));
 
 			}  
 

@@ -44,9 +44,9 @@ namespace NordeDor.Plugins
 
         public void Run(GameStateData State)
         {
-            JToken phase = ((Newtonsoft.Json.Linq.JToken)State.Data).SelectToken("round.phase");
+            JToken phase = State.Data.SelectToken("round.phase");
             Color color = this.ColorNotPlanted;
-            JToken bomb = ((Newtonsoft.Json.Linq.JToken)State.Data).SelectToken("round.bomb");
+            JToken bomb = State.Data.SelectToken("round.bomb");
             bool flash = false;
             if (bomb != null)
             {

@@ -11,10 +11,10 @@ namespace NordeDor.Plugins
     {
         public void Run(GameStateData state)
         {
-            int? burning = (((Newtonsoft.Json.Linq.JToken)state.Data).SelectToken("player.state"))?.Value<int>("burning");
+            int? burning = state.Data.SelectToken("player.state")?.Value<int>("burning");
             if (burning > 0)
             {
-                Helper.GlowAll(new Color((byte)burning, (byte)0, (byte)0));
+                Helper.GlowAll(new Color((byte)burning, 0, 0));
             }
         }
     }

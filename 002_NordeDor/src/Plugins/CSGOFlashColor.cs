@@ -11,7 +11,7 @@ namespace NordeDor.Plugins
     {
         public void Run(GameStateData state)
         {
-            int? flash = (((Newtonsoft.Json.Linq.JToken)state.Data).SelectToken("player.state"))?.Value<int>("flashed");
+            int? flash = state.Data.SelectToken("player.state")?.Value<int>("flashed");
             if (flash > 0)
             {
                 Helper.GlowAll(new Color((byte)flash, (byte)flash, (byte)flash));

@@ -19,23 +19,23 @@ namespace NordeDor.Plugins
         public KeyList Keys { get; set; } = new KeyList() { Key.Macro1, Key.Macro2, Key.Macro3, Key.Macro4, Key.Macro5 };
         public void Run(GameStateData state)
         {
-            JToken kills = (((Newtonsoft.Json.Linq.JToken)state.Data).SelectToken("player.state.round_kills"));
-            JToken headshots = (((Newtonsoft.Json.Linq.JToken)state.Data).SelectToken("player.state.round_killhs"));
+            JToken kills = state.Data.SelectToken("player.state.round_kills");
+            JToken headshots = state.Data.SelectToken("player.state.round_killhs");
             if (kills != null && headshots != null)
             {
-                int h_bak = (int)headshots;
-                int k_bak = (int)kills - h_bak;
+                int headshotsLeft = (int)headshots;
+                int killsLeft = (int)kills - headshotsLeft;
 
                 foreach (Key k in Keys)
                 {
-                    if (h_bak > 0)
+                    if (headshotsLeft > 0)
                     {
-                        h_bak--;
+                        headshotsLeft--;
                         Helper.GlowKey(k, HeadshotColor, false);
                     }
-                    else if (k_bak > 0)
+                    else if (killsLeft > 0)
                     {
-                        k_bak--;
+                        killsLeft--;
                         Helper.GlowKey(k, KillColor, false);
                     }else
                     {

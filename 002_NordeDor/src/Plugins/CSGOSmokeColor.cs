@@ -11,7 +11,7 @@ namespace NordeDor.Plugins
     {
         public void Run(GameStateData state)
         {
-            int? smoke = (((Newtonsoft.Json.Linq.JToken)state.Data).SelectToken("player.state"))?.Value<int>("smoked");
+            int? smoke = state.Data.SelectToken("player.state")?.Value<int>("smoked");
             if (smoke > 0)
             {
                 Helper.GlowAll(new Color((byte)(smoke / 2), (byte)(smoke / 2), (byte)(smoke / 2)));

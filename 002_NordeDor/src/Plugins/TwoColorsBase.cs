@@ -19,13 +19,13 @@ namespace NordeDor.Plugins
                 responsibleElements.Add(GlowHelper.Headset);
             }
 
-            Color mp = Helper.FadeColor(ColorStart, ColorEnd, val);
-            Color mpf = FlashColor;
+            Color color = Helper.FadeColor(ColorStart, ColorEnd, val);
+            Color flashColor = FlashColor;
             bool flash = val < FlashBelow;
             if (!flash)
             {
                 flash = val > FlashAbove;
-                mpf = FlashAboveColor;
+                flashColor = FlashAboveColor;
             }
 
             if (All)
@@ -34,7 +34,7 @@ namespace NordeDor.Plugins
                 responsibleElements.Add(GlowHelper.All);
             }
 
-            Helper.Glow(responsibleElements, flash ? Helper.AlphaBlending(mp, mpf) : mp, 100, true, flash);
+            Helper.Glow(responsibleElements, flash ? Helper.AlphaBlending(color, flashColor) : color, 100, true, flash);
         }
     }
 }

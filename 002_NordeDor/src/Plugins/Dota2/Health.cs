@@ -21,12 +21,12 @@ namespace NordeDor.Plugins.Dota
         public KeyList Keys { get; set; } = new KeyList() { Key.F9, Key.F10 };
         public void Run(dynamic state)
         {
-            var t = state.SelectToken("hero.health_percent");
+            var health = state.SelectToken("hero.health_percent");
 
-            if (t != null)
+            if (health != null)
             {
-                Helper.GlowKeyboard(Keys, Helper.FadeColor(ToColor, FromColor, (int)t), false);
-                if ((int)t < FlashBelow)
+                Helper.GlowKeyboard(Keys, Helper.FadeColor(ToColor, FromColor, (int)health), false);
+                if ((int)health < FlashBelow)
                     Helper.GlowKeyboard(Keys, FlashColor, true);
 
             }

@@ -7,7 +7,7 @@ namespace NordeDor.Plugins.Fallout4
     {
         public override void Run(GameStateData state)
         {
-            dynamic val = state.GetValue.Invoke(Value.Value, state, null);
+            dynamic val = state.GetValue(Value.Value, state, null);
             PrepareData(val);
         }
     }

@@ -13,10 +13,10 @@ namespace NordeDor.Plugins.CSGO
 	{
 		public void Run(GameStateData state)
 		{
-			var color = state.Data.SelectToken("player.state")?.Value<int>("smoked");
-			if (color > 0)
+			var smoke = state.Data.SelectToken("player.state")?.Value<int>("smoked");
+			if (smoke > 0)
 			{
-				Helper.GlowAll(new Color((byte)(color / 2), (byte)(color / 2), (byte)(color / 2)));
+				Helper.GlowAll(new Color((byte)(smoke / 2), (byte)(smoke / 2), (byte)(smoke / 2)));
 			}
 		}
 	}
