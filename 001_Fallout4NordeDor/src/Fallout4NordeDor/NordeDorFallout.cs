@@ -21,8 +21,8 @@ namespace Fallout4NordeDor {
 
         public override void OnStaticTick() {
             {
-                var ReductionTime = DateTime.Now - lastUpdate;
-                if (ReductionTime.CompareTo(TimeSpan.FromMilliseconds(300)) < 0) return;
+                var sinceLastUpdate = DateTime.Now - lastUpdate;
+                if (sinceLastUpdate.CompareTo(TimeSpan.FromMilliseconds(300)) < 0) return;
             }
             var player = Game.GetPlayer();
             if (!player.HandleExists()) return;

@@ -92,7 +92,7 @@ namespace NordeDor
                 var resp = ctx.Response;
                 var rstr = new StreamReader(ctx.Request.InputStream).ReadToEnd();
                 
-                OnReceivdGameStats(req.Url.AbsolutePath.TrimStart('/'), rstr);
+                OnReceivedGameStats(req.Url.AbsolutePath.TrimStart('/'), rstr);
                 
                 
                 var msg = "<HTML>DONE2</HTML>";
@@ -105,7 +105,7 @@ namespace NordeDor
             }
         }
 
-        private void OnReceivdGameStats(string url, string stats)
+        private void OnReceivedGameStats(string url, string stats)
         {
             if (!string.IsNullOrEmpty(stats))
             {

@@ -37,10 +37,10 @@ namespace NordeDor.Model
 		}
 		public void ReceivedState(string url, string data)
 		{
-			OnReceivdGameStats(url.TrimStart('/'), data);
+			OnReceivedGameStats(url.TrimStart('/'), data);
 		}
 
-		private void OnReceivdGameStats(string url, string stats)
+		private void OnReceivedGameStats(string url, string stats)
 		{
 			_Logger.Debug("Calling event ReceivedGameStats.");
 			if (!string.IsNullOrEmpty(stats))
