@@ -29,7 +29,7 @@ namespace NordeDor.ViewModels.Games
         private Plugin _selectedPlugin;
 
         private string _assignmentName;
-        private readonly IGameIntegrationService GameIntegrationService;
+        private readonly IGameIntegrationService _gameIntegrationService;
 
         public ICommand ResetCommand => _resetCommand ?? (_resetCommand = new GalaSoft.MvvmLight.CommandWpf.RelayCommand(Reset));
 
@@ -58,26 +58,26 @@ namespace NordeDor.ViewModels.Games
                 if (customProperty.Value.GetType() == typeof(KeyBindingCollection))
                 {
                     KeyBindingCollection value = (KeyBindingCollection)customProperty.Value;
-                    KeyList kl = new KeyList();
+                    KeyList list = new KeyList();
                     List<Corale.Colore.Razer.Keyboard.Key> keys = value.Where(a => a.IsSelected).OrderBy(a => a.Order).Select(a => a.Key).ToList();
-                    kl.AddRange(keys);
-                    SelectedAssignment.CustomProperties.Add(new CustomProperty<object>(customProperty.Key.Key, kl));
+                    list.AddRange(keys);
+                    SelectedAssignment.CustomProperties.Add(new CustomProperty<object>(customProperty.Key.Key, list));
                 }
                 if (customProperty.Value.GetType() == typeof(MouseSideBindingCollection))
                 {
                     MouseSideBindingCollection value = (MouseSideBindingCollection)customProperty.Value;
-                    MouseSideList kl = new MouseSideList();
+                    MouseSideList list = new MouseSideList();
                     List<MouseSide> keys = value.Where(a => a.IsSelected).OrderBy(a => a.Order).Select(a => a.Key).ToList();
-                    kl.AddRange(keys);
-                    SelectedAssignment.CustomProperties.Add(new CustomProperty<object>(customProperty.Key.Key, kl));
+                    list.AddRange(keys);
+                    SelectedAssignment.CustomProperties.Add(new CustomProperty<object>(customProperty.Key.Key, list));
                 }
                 if (customProperty.Value.GetType() == typeof(MousepadSideBindingCollection))
                 {
                     MousepadSideBindingCollection value = (MousepadSideBindingCollection)customProperty.Value;
-                    MousepadSideList kl = new MousepadSideList();
+                    MousepadSideList list = new MousepadSideList();
                     List<MousepadSide> keys = value.Where(a => a.IsSelected).OrderBy(a => a.Order).Select(a => a.Key).ToList();
-                    kl.AddRange(keys);
-                    SelectedAssignment.CustomProperties.Add(new CustomProperty<object>(customProperty.Key.Key, kl));
+                    list.AddRange(keys);
+                    SelectedAssignment.CustomProperties.Add(new CustomProperty<object>(customProperty.Key.Key, list));
                 }
                 if (customProperty.Value is BindableInt)
                 {
@@ -166,154 +166,154 @@ namespace NordeDor.ViewModels.Games
             }
             object instance = Activator.CreateInstance(value.PluginType);
 
-            foreach (var plugin in value.CustomProperties)
+            foreach (var property in value.CustomProperties)
             {
-                var userPropertyAttributes = plugin.GetCustomAttributes<UserPropertyAttribute>().FirstOrDefault();
+                var userProperty = property.GetCustomAttributes<UserPropertyAttribute>().FirstOrDefault();
 
 
 
-                if (plugin.PropertyType == typeof(KeyList))
+                if (property.PropertyType == typeof(KeyList))
                 {
-                    KeyList value1;
-                    if (SelectedAssignment.CustomProperties?.FirstOrDefault(a => a.Key == plugin.Name)?.Value is KeyList)
+                    KeyList current;
+                    if (SelectedAssignment.CustomProperties?.FirstOrDefault(a => a.Key == property.Name)?.Value is KeyList)
                     {
-                        value1 = (KeyList)SelectedAssignment.CustomProperties?.FirstOrDefault(a => a.Key == plugin.Name)?.Value;
+                        current = (KeyList)SelectedAssignment.CustomProperties?.FirstOrDefault(a => a.Key == property.Name)?.Value;
                     }
                     else
                     {
-                        value1 = (KeyList)plugin.GetValue(instance);
+                        current = (KeyList)property.GetValue(instance);
                     }
-                    KeyBindingCollection keyBindingCollection = new KeyBindingCollection();
+                    KeyBindingCollection bindings = new KeyBindingCollection();
                     foreach (var key in ((Corale.Colore.Razer.Keyboard.Key[])Enum.GetValues(typeof(Corale.Colore.Razer.Keyboard.Key))).OrderBy(a => a.ToString()))
                     {
-                        bool selected = value1 != null && value1.Contains(key);
-                        keyBindingCollection.Add(new KeyBindings
+                        bool selected = current != null && current.Contains(key);
+                        bindings.Add(new KeyBindings
                         {
                             Key = key,
                             IsSelected = selected,
-                            Order = selected ? value1.IndexOf(key) + 1 : 0
+                            Order = selected ? current.IndexOf(key) + 1 : 0
                         });
                     }
                     CustomProperties.Add(
-                    new KeyValuePair<KeyValuePair<string, string>, object>(new KeyValuePair<string, string>(plugin.Name, userPropertyAttributes?.Display), keyBindingCollection));
+                    new KeyValuePair<KeyValuePair<string, string>, object>(new KeyValuePair<string, string>(property.Name, userProperty?.Display), bindings));
                 }
-                if (plugin.PropertyType == typeof(MousepadSideList))
+                if (property.PropertyType == typeof(MousepadSideList))
                 {
-                    MousepadSideList value1;
-                    if (SelectedAssignment.CustomProperties?.FirstOrDefault(a => a.Key == plugin.Name)?.Value is MousepadSideList)
+                    MousepadSideList current;
+                    if (SelectedAssignment.CustomProperties?.FirstOrDefault(a => a.Key == property.Name)?.Value is MousepadSideList)
                     {
-                        value1 = (MousepadSideList)SelectedAssignment.CustomProperties?.FirstOrDefault(a => a.Key == plugin.Name)?.Value;
+                        current = (MousepadSideList)SelectedAssignment.CustomProperties?.FirstOrDefault(a => a.Key == property.Name)?.Value;
                     }
                     else
                     {
-                        value1 = (MousepadSideList)plugin.GetValue(instance);
+                        current = (MousepadSideList)property.GetValue(instance);
                     }
-                    MousepadSideBindingCollection keyBindingCollection = new MousepadSideBindingCollection();
+                    MousepadSideBindingCollection bindings = new MousepadSideBindingCollection();
                     foreach (var key in ((MousepadSide[])Enum.GetValues(typeof(MousepadSide))).OrderBy(a => a.ToString()))
                     {
-                        bool selected = value1 != null && value1.Contains(key);
-                        keyBindingCollection.Add(new MousepadSideBindings
+                        bool selected = current != null && current.Contains(key);
+                        bindings.Add(new MousepadSideBindings
                         {
                             Key = key,
                             IsSelected = selected,
-                            Order = selected ? value1.IndexOf(key) + 1 : 0
+                            Order = selected ? current.IndexOf(key) + 1 : 0
                         });
                     }
                     CustomProperties.Add(
-                    new KeyValuePair<KeyValuePair<string, string>, object>(new KeyValuePair<string, string>(plugin.Name, userPropertyAttributes?.Display), keyBindingCollection));
+                    new KeyValuePair<KeyValuePair<string, string>, object>(new KeyValuePair<string, string>(property.Name, userProperty?.Display), bindings));
                 }
-                if (plugin.PropertyType == typeof(MouseSideList))
+                if (property.PropertyType == typeof(MouseSideList))
                 {
-                    MouseSideList value1;
-                    if (SelectedAssignment.CustomProperties?.FirstOrDefault(a => a.Key == plugin.Name)?.Value is MouseSideList)
+                    MouseSideList current;
+                    if (SelectedAssignment.CustomProperties?.FirstOrDefault(a => a.Key == property.Name)?.Value is MouseSideList)
                     {
-                        value1 = (MouseSideList)SelectedAssignment.CustomProperties?.FirstOrDefault(a => a.Key == plugin.Name)?.Value;
+                        current = (MouseSideList)SelectedAssignment.CustomProperties?.FirstOrDefault(a => a.Key == property.Name)?.Value;
                     }
                     else
                     {
-                        value1 = (MouseSideList)plugin.GetValue(instance);
+                        current = (MouseSideList)property.GetValue(instance);
                     }
-                    MouseSideBindingCollection keyBindingCollection = new MouseSideBindingCollection();
+                    MouseSideBindingCollection bindings = new MouseSideBindingCollection();
                     foreach (var key in ((MouseSide[])Enum.GetValues(typeof(MouseSide))).OrderBy(a => a.ToString()))
                     {
-                        bool selected = value1 != null && value1.Contains(key);
-                        keyBindingCollection.Add(new MouseSideBindings
+                        bool selected = current != null && current.Contains(key);
+                        bindings.Add(new MouseSideBindings
                         {
                             Key = key,
                             IsSelected = selected,
-                            Order = selected ? value1.IndexOf(key) + 1 : 0
+                            Order = selected ? current.IndexOf(key) + 1 : 0
                         });
                     }
                     CustomProperties.Add(
-                    new KeyValuePair<KeyValuePair<string, string>, object>(new KeyValuePair<string, string>(plugin.Name, userPropertyAttributes?.Display), keyBindingCollection));
+                    new KeyValuePair<KeyValuePair<string, string>, object>(new KeyValuePair<string, string>(property.Name, userProperty?.Display), bindings));
                 }
-                if (plugin.PropertyType == typeof(Color))
+                if (property.PropertyType == typeof(Color))
                 {
-                    Color value1;
-                    if (SelectedAssignment.CustomProperties?.FirstOrDefault(a => a.Key == plugin.Name)?.Value is Color)
+                    Color current;
+                    if (SelectedAssignment.CustomProperties?.FirstOrDefault(a => a.Key == property.Name)?.Value is Color)
                     {
-                        value1 = (Color)SelectedAssignment.CustomProperties?.FirstOrDefault(a => a.Key == plugin.Name)?.Value;
+                        current = (Color)SelectedAssignment.CustomProperties?.FirstOrDefault(a => a.Key == property.Name)?.Value;
                     }
                     else
                     {
-                        value1 = (Color)plugin.GetValue(instance);
+                        current = (Color)property.GetValue(instance);
                     }
-                    ChangeAbleColor changeAbleColor = new ChangeAbleColor(value1.R, value1.G, value1.B, value1.A);
+                    ChangeAbleColor changeAbleColor = new ChangeAbleColor(current.R, current.G, current.B, current.A);
 
                     CustomProperties.Add(
-                    new KeyValuePair<KeyValuePair<string, string>, object>(new KeyValuePair<string, string>(plugin.Name, userPropertyAttributes?.Display), changeAbleColor));
+                    new KeyValuePair<KeyValuePair<string, string>, object>(new KeyValuePair<string, string>(property.Name, userProperty?.Display), changeAbleColor));
                 }
-                if (plugin.PropertyType == typeof(GameValue))
+                if (property.PropertyType == typeof(GameValue))
                 {
-                    GameValue value1;
-                    if (SelectedAssignment.CustomProperties?.FirstOrDefault(a => a.Key == plugin.Name)?.Value is GameValue)
+                    GameValue current;
+                    if (SelectedAssignment.CustomProperties?.FirstOrDefault(a => a.Key == property.Name)?.Value is GameValue)
                     {
-                        value1 = new GameValue((GameValue)SelectedAssignment.CustomProperties?.FirstOrDefault(a => a.Key == plugin.Name)?.Value);
+                        current = new GameValue((GameValue)SelectedAssignment.CustomProperties?.FirstOrDefault(a => a.Key == property.Name)?.Value);
                     }
                     else
                     {
-                        value1 = (GameValue)plugin.GetValue(instance);
+                        current = (GameValue)property.GetValue(instance);
                     }
 
                     CustomProperties.Add(
-                    new KeyValuePair<KeyValuePair<string, string>, object>(new KeyValuePair<string, string>(plugin.Name, userPropertyAttributes?.Display), value1));
+                    new KeyValuePair<KeyValuePair<string, string>, object>(new KeyValuePair<string, string>(property.Name, userProperty?.Display), current));
                 }
-                if (plugin.PropertyType == typeof(double))
+                if (property.PropertyType == typeof(double))
                 {
-                    BindableInt value1 = new BindableInt(0);
-                    if (SelectedAssignment.CustomProperties?.FirstOrDefault(a => a.Key == plugin.Name)?.Value is double)
+                    BindableInt current = new BindableInt(0);
+                    if (SelectedAssignment.CustomProperties?.FirstOrDefault(a => a.Key == property.Name)?.Value is double)
                     {
-                        value1 = new BindableInt((double)SelectedAssignment.CustomProperties?.FirstOrDefault(a => a.Key == plugin.Name)?.Value);
+                        current = new BindableInt((double)SelectedAssignment.CustomProperties?.FirstOrDefault(a => a.Key == property.Name)?.Value);
                     }
                     else
                     {
-                        value1 = new BindableInt((double)plugin.GetValue(instance));
+                        current = new BindableInt((double)property.GetValue(instance));
                     }
 
                     CustomProperties.Add(
-                    new KeyValuePair<KeyValuePair<string, string>, object>(new KeyValuePair<string, string>(plugin.Name, userPropertyAttributes?.Display), value1));
+                    new KeyValuePair<KeyValuePair<string, string>, object>(new KeyValuePair<string, string>(property.Name, userProperty?.Display), current));
                 }
-                if (plugin.PropertyType == typeof(bool))
+                if (property.PropertyType == typeof(bool))
                 {
-                    BindableBoolean value1 = new BindableBoolean(false);
-                    if (SelectedAssignment.CustomProperties?.FirstOrDefault(a => a.Key == plugin.Name)?.Value is bool)
+                    BindableBoolean current = new BindableBoolean(false);
+                    if (SelectedAssignment.CustomProperties?.FirstOrDefault(a => a.Key == property.Name)?.Value is bool)
                     {
-                        value1.Value = (bool)(SelectedAssignment.CustomProperties?.FirstOrDefault(a => a.Key == plugin.Name)?.Value);
+                        current.Value = (bool)(SelectedAssignment.CustomProperties?.FirstOrDefault(a => a.Key == property.Name)?.Value);
                     }
                     else
                     {
-                        value1.Value = (bool)plugin.GetValue(instance);
+                        current.Value = (bool)property.GetValue(instance);
                     }
 
                     CustomProperties.Add(
-                    new KeyValuePair<KeyValuePair<string, string>, object>(new KeyValuePair<string, string>(plugin.Name, userPropertyAttributes?.Display), value1));
+                    new KeyValuePair<KeyValuePair<string, string>, object>(new KeyValuePair<string, string>(property.Name, userProperty?.Display), current));
                 }
             }
         }
 
         public AssignmentEditViewModel(IGameIntegrationService service)
         {
-            GameIntegrationService = service;
+            _gameIntegrationService = service;
 
 
             if (IsInDesignModeStatic && service.Games.Count > 0)
@@ -340,9 +340,9 @@ namespace NordeDor.ViewModels.Games
         {
             AssignmentData assignment = null;
             var values = fragment.Split(';');
-            if (values.Length == 2 && GameIntegrationService.Games.ContainsKey(values[0]))
+            if (values.Length == 2 && _gameIntegrationService.Games.ContainsKey(values[0]))
             {
-                Game = GameIntegrationService.Games[values[0]];
+                Game = _gameIntegrationService.Games[values[0]];
                 if (values[1] == "new")
                 {
                     assignment = new AssignmentData
