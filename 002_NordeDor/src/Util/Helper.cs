@@ -50,30 +50,30 @@ namespace NordeDor
             _gridMousepad = MousepadCustom.Create();
             _ColoreGridMousepad = MousepadCustom.Create();
 
-            bool doswitch = false;
+            bool fadingOut = false;
             int change = 25;
 
             AnimationTimer.Elapsed += (sender, args) => Update();
 
             FlashingTimer.Elapsed += (sender, args) =>
             {
-                if (!doswitch)
+                if (!fadingOut)
                 {
                     _CurrentAlpha += change;
                 }
-                if (doswitch)
+                if (fadingOut)
                 {
                     _CurrentAlpha -= change;
                 }
                 if (_CurrentAlpha >= 100)
                 {
                     _CurrentAlpha = 100;
-                    doswitch = !doswitch;
+                    fadingOut = !fadingOut;
                 }
                 if (_CurrentAlpha <= 0)
                 {
                     _CurrentAlpha = 0;
-                    doswitch = !doswitch;
+                    fadingOut = !fadingOut;
                 }
 
                 if (_flashingKeysKeyboard.Count > 0 || _flashingKeysMouse.Count > 0 || _flashingKeysMousepad.Count > 0)
@@ -471,7 +471,7 @@ namespace NordeDor
                     keysToglow.AddRange(k);
                 }
 
-                double amount = (keysToglow.Count/100.0)*((double) percent);
+                double amount = (keysToglow.Count/100.0)*percent;
                 int i = 0;
                 foreach (var key in keysToglow)
                 {
@@ -547,7 +547,7 @@ namespace NordeDor
                     keysToglow.AddRange(k);
                 }
 
-                double amount = (keysToglow.Count/100.0)*((double) percent);
+                double amount = (keysToglow.Count/100.0)*percent;
                 int i = 0;
                 foreach (var key in keysToglow)
                 {
