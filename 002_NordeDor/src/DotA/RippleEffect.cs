@@ -32,28 +32,26 @@ namespace NordeDor.Plugins.Dota
                 int acc = 0;
                 int speed = System.Convert.ToInt32(Speed);
                 Color bg = new Color(0.05, 0.05, 0.05);
-                Color newColor = Color;
                 if (OldStyle)
                 {
                     int fadetime = speed / 2;
-                    Color fg = newColor;
                     int accDown = 0;
                     for (int y = 0; y < 6; y++)
                     {
                         for (int x = 0; x < 22; x++)
                         {
-                            int x2 = y;
-                            int y2 = x;
+                            int keyRow = y;
+                            int keyColumn = x;
                             if (y==0 && x==20)
                             {
                                 continue;
                             }
                             if (y==5 && x==10)
                             {
-                                x2 = 0;
-                                y2 = 20;
+                                keyRow = 0;
+                                keyColumn = 20;
                             }
-                            Helper.AnimateKey(layer, new GlowPositionKeyboard(x2,y2), new Animations.FlashAnimation(fg, bg, fadetime * 2, acc), false);
+                            Helper.AnimateKey(layer, new GlowPositionKeyboard(keyRow,keyColumn), new Animations.FlashAnimation(Color, bg, fadetime * 2, acc), false);
                             acc += fadetime / 2;
                         }
                         accDown = acc;
@@ -64,26 +62,24 @@ namespace NordeDor.Plugins.Dota
                     {
                         for (int x = 21; x >= 0; x--)
                         {
-                            int x2 = y;
-                            int y2 = x;
+                            int keyRow = y;
+                            int keyColumn = x;
                             if (y==0 && x==20)
                             {
                                 continue;
                             }
                             if (y==5 && x==10)
                             {
-                                x2 = 0;
-                                y2 = 20;
+                                keyRow = 0;
+                                keyColumn = 20;
                             }
-                            Helper.AnimateKey(layer, new GlowPositionKeyboard(x2,y2), new Animations.FlashAnimation(fg, bg, fadetime * 2, acc), false);
+                            Helper.AnimateKey(layer, new GlowPositionKeyboard(keyRow,keyColumn), new Animations.FlashAnimation(Color, bg, fadetime * 2, acc), false);
                             acc += fadetime / 2;
                         }
                         acc = accDown;
                     }
                     return;
                 }
-                int fadetimeNew = speed;
-                Color fgNew = newColor;
                 int column = 11;
                 for (int d = 0; d <= 1; d++)
                 {
@@ -116,12 +112,12 @@ namespace NordeDor.Plugins.Dota
                                 {
                                     continue;
                                 }
-                                Helper.AnimateKey(layer, new GlowPositionKeyboard(y2,x2), new Animations.FlashAnimation(fgNew, bg, fadetimeNew, acc), false);
+                                Helper.AnimateKey(layer, new GlowPositionKeyboard(y2,x2), new Animations.FlashAnimation(Color, bg, speed, acc), false);
                             }
                         }
-                        acc += fadetimeNew / 2;
+                        acc += speed / 2;
                     }
-                    acc += fadetimeNew / 2;
+                    acc += speed / 2;
                 }
             }
         }
