@@ -13,7 +13,7 @@ namespace NordeDor
     /// </summary>
     public partial class MainWindow : ModernWindow
     {
-        private System.Windows.Forms.NotifyIcon ni = new System.Windows.Forms.NotifyIcon();
+        private System.Windows.Forms.NotifyIcon notifyIcon = new System.Windows.Forms.NotifyIcon();
 
         public MainWindow()
         {
@@ -30,9 +30,9 @@ namespace NordeDor
         private void ModernWindow_Loaded(object sender, RoutedEventArgs e)
         {
             var stream = Application.GetResourceStream(new Uri("pack://application:,,,/icon.ico")).Stream;
-            ni.Icon = new Icon(stream);
-            ni.Visible = false;
-            ni.DoubleClick +=
+            notifyIcon.Icon = new Icon(stream);
+            notifyIcon.Visible = false;
+            notifyIcon.DoubleClick +=
                 delegate(object sender2, EventArgs args)
                 {
                     Show();
@@ -43,7 +43,7 @@ namespace NordeDor
         private void ModernWindow_Closing(object sender, CancelEventArgs e)
         {
             // Dispose
-            ni.Dispose();
+            notifyIcon.Dispose();
         }
 
         private void ModernWindow_StateChanged(object sender, EventArgs e)
@@ -51,12 +51,12 @@ namespace NordeDor
             // User minimized handler
             if (this.WindowState == WindowState.Minimized)
             {
-                ni.Visible = true;
+                notifyIcon.Visible = true;
                 this.ShowInTaskbar = false;
             }
             else
             {
-                ni.Visible = false;
+                notifyIcon.Visible = false;
                 this.ShowInTaskbar = true;
             }
         }

@@ -11,10 +11,10 @@ namespace NordeDor.Model.Assignment
 
 		public override void BindToName(System.Type serializedType, out string assemblyName, out string typeName)
 		{
-			var b = KnownTypes.Where(a => a.Value == serializedType).ToList();
-			if (b.Any())
+			var known = KnownTypes.Where(a => a.Value == serializedType).ToList();
+			if (known.Any())
 			{
-				var type = b.First();
+				var type = known.First();
 				assemblyName = null;
 				typeName = type.Key;
 			}
