@@ -99,6 +99,12 @@ namespace Fallout4NordeDor.Tests
                 script.OnStaticTick();
                 Thread.Sleep(1000);
                 Assert.Equal(2, listener.Bodies.Count);
+
+                // Only a power armor value changes.
+                player.SetValue((int)AVs.PowerArmorBattery, 60);
+                Thread.Sleep(350);
+                script.OnStaticTick();
+                Assert.Equal(60f, JsonConvert.DeserializeObject<State>(listener.WaitFor(3)[2]).Values["PowerArmorBattery"]);
             }
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net.Http;
 using Fallout;
 using Newtonsoft.Json;
@@ -126,6 +127,7 @@ namespace Fallout4NordeDor {
             if (this.Menu != that.Menu) return false;
             if (this.NextLevelUp != that.NextLevelUp) return false;
             if (this.LastLevelUp != that.LastLevelUp) return false;
+            if (this.Values.Count != that.Values.Count || this.Values.Any(v => !that.Values.TryGetValue(v.Key, out var other) || other != v.Value)) return false;
             return true;
         }
 
