@@ -50,9 +50,10 @@ namespace NordeDor.Tests
         [Fact]
         public void CountDownColorsLightABarOnKeysMouseMousepadAndHeadset()
         {
-            _app.Run("Fallout4", "{ 'Health': 25.0 }", _app.Assignment("Fallout4", "Count Down Colors",
+            var assignment = _app.Assignment("Fallout4", "Count Down Colors",
                 "Keys", Keys(Key.Q, Key.W, Key.E, Key.R), "Reverse", true, "Headset", true,
-                "MouseSides", new MouseSideList { MouseSide.Left }, "MousepadSides", new MousepadSideList { MousepadSide.Right }));
+                "MouseSides", new MouseSideList { MouseSide.Left }, "MousepadSides", new MousepadSideList { MousepadSide.Right });
+            _app.Run("Fallout4", "{ 'Health': 25.0 }", assignment);
 
             var color = Helper.FadeColor(Color.Red, Color.Green, 75);
             Assert.Equal(new[] { color, color, color, Color.Black }, new[] { Key.Q, Key.W, Key.E, Key.R }.Select(AppFixture.Key));
@@ -61,6 +62,11 @@ namespace NordeDor.Tests
             Assert.Equal(color, Chroma.Instance.Mousepad.Frame[4]);
             Assert.Equal(Color.Black, Chroma.Instance.Mousepad.Frame[0]);
             Assert.Equal(color, Chroma.Instance.Headset.Frame);
+
+            // At 0 per cent no LED of the bar is lit.
+            _app.Run("Fallout4", "{ 'Health': 100.0 }", assignment);
+            Assert.Equal(Color.Black, Chroma.Instance.Mouse.Frame[GridLed.LeftSide7]);
+            Assert.Equal(Color.Black, Chroma.Instance.Mousepad.Frame[4]);
         }
 
         [Fact]

@@ -202,7 +202,10 @@ namespace NordeDor
         {
             if (!isflashing && _newFlashingKeysKeyboard.Contains(Key))
             {
-                _newFlashingKeysKeyboard.Remove(Key);
+                lock (FlashingKeysLock)
+                {
+                    _newFlashingKeysKeyboard.Remove(Key);
+                }
             }
             else if (isflashing)
             {
@@ -286,7 +289,6 @@ namespace NordeDor
                 var i = 0;
                 while (i < Keys.length)
                 {
-                    keysToGlow.Add(Keys[i]);
                     if (ColorCache.ContainsKey(Keys[i]))
                     {
                         if (ColorCache[Keys[i]] != color)
@@ -475,14 +477,17 @@ namespace NordeDor
                 int i = 0;
                 foreach (var key in keysToglow)
                 {
-                    if (i > amount)
+                    if (i >= amount)
                     {
                         break;
                     }
 
                     if (!isflashing && _newFlashingKeysMouse.Contains(key))
                     {
-                        _newFlashingKeysMouse.Remove(key);
+                        lock (FlashingKeysLock)
+                        {
+                            _newFlashingKeysMouse.Remove(key);
+                        }
                     }
                     else if (isflashing)
                     {
@@ -551,14 +556,17 @@ namespace NordeDor
                 int i = 0;
                 foreach (var key in keysToglow)
                 {
-                    if (i > amount)
+                    if (i >= amount)
                     {
                         break;
                     }
 
                     if (!isflashing && _newFlashingKeysMousepad.Contains(key))
                     {
-                        _newFlashingKeysMousepad.Remove(key);
+                        lock (FlashingKeysLock)
+                        {
+                            _newFlashingKeysMousepad.Remove(key);
+                        }
                     }
                     else if (isflashing)
                     {

@@ -100,7 +100,7 @@ namespace NordeDor.Plugins
                 {
 
                     // If the index of keys is within the width, then change the color
-                    if (index <= keysWidth)
+                    if (index < keysWidth)
                     {
                         Helper.GlowKey(Keys[index], color);
                         if (flash)
