@@ -74,11 +74,15 @@ namespace NordeDor
             {
                 const int errorAccessIsDenied = 5;
                 const int errorURLReservationAlreadyExists = 183;
-                if (ex.ErrorCode != errorAccessIsDenied && ex.ErrorCode != errorURLReservationAlreadyExists) return;
+                if (ex.ErrorCode != errorAccessIsDenied && ex.ErrorCode != errorURLReservationAlreadyExists) throw;
                 if (Port - _startPort <= 2000)
                 {
                     Port++;
                     TryNextPort();
+                }
+                else
+                {
+                    throw;
                 }
             }
         }
@@ -88,20 +92,27 @@ namespace NordeDor
             while (true)
             {
                 var ctx = await _gameStatsServer.GetContextAsync();
-                var req = ctx.Request;
-                var resp = ctx.Response;
-                var rstr = new StreamReader(ctx.Request.InputStream).ReadToEnd();
-                
-                OnReceivedGameStats(req.Url.AbsolutePath.TrimStart('/'), rstr);
-                
-                
-                var msg = "<HTML>DONE2</HTML>";
-                var encoded = Encoding.UTF8.GetBytes(msg);
-                resp.ContentLength64 = encoded.Length;
+                try
+                {
+                    var req = ctx.Request;
+                    var resp = ctx.Response;
+                    var rstr = new StreamReader(ctx.Request.InputStream).ReadToEnd();
+                    
+                    OnReceivedGameStats(req.Url.AbsolutePath.TrimStart('/'), rstr);
+                    
+                    
+                    var msg = "<HTML>DONE2</HTML>";
+                    var encoded = Encoding.UTF8.GetBytes(msg);
+                    resp.ContentLength64 = encoded.Length;
 
-                var stream = resp.OutputStream;
-                stream.Write(encoded, 0, encoded.Length);
-                stream.Close();
+                    var stream = resp.OutputStream;
+                    stream.Write(encoded, 0, encoded.Length);
+                    stream.Close();
+                }
+                catch (Exception)
+                {
+                    ctx.Response.Abort();
+                }
             }
         }
 
